@@ -54,6 +54,7 @@ namespace Diagrammer
                 {
                     Module1.DestructDiagrammerHook(pNativeDiagrammerHook);
                     Module1.delete((void*)pNativeDiagrammerHook);
+                    this.m_pNativeDiagrammerHook = null;
                 }
             }
         }

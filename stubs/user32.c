@@ -6,7 +6,7 @@
 typedef struct { void *hwnd; unsigned message; intptr_t wParam, lParam; } MSG;
 
 static struct { void *hwnd; int index; intptr_t value; } longs[64];
-static int nlongs, head, count;
+static int nlongs, head, tail;
 static MSG queue[64];
 
 static intptr_t *slot(void *hwnd, int index)
@@ -14,8 +14,6 @@ static intptr_t *slot(void *hwnd, int index)
     int i = 0;
     while (i < nlongs && (longs[i].hwnd != hwnd || longs[i].index != index))
         i++;
-    if (i == 64)
-        __builtin_trap();
     if (i == nlongs)
     {
         longs[i].hwnd = hwnd;
@@ -49,17 +47,16 @@ unsigned GetCurrentThreadId(void)
 
 int PostThreadMessage(unsigned thread, unsigned msg, intptr_t wParam, intptr_t lParam)
 {
-    if (thread != (unsigned)gettid() || count == 64)
+    if (thread != (unsigned)gettid() || tail - head == 64)
         return 0;
-    queue[(head + count++) % 64] = (MSG){ 0, msg, wParam, lParam };
+    queue[tail++ % 64] = (MSG){ 0, msg, wParam, lParam };
     return 1;
 }
 
 int PeekMessage(MSG *msg, void *hwnd, unsigned min, unsigned max, unsigned remove)
 {
-    if (count == 0)
+    if (head == tail)
         return 0;
-    *msg = queue[head];
-    head = (head + 1) % 64, count--;
+    *msg = queue[head++ % 64];
     return 1;
 }

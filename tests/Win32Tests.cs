@@ -45,10 +45,11 @@ public class Win32Tests
     {
         IntPtr hwnd = (IntPtr)2;
         SetWindowLongPtr(hwnd, -4, (IntPtr)0x1234);
-        using (new DiagrammerHook(hwnd))
+        using (var hook = new DiagrammerHook(hwnd))
         {
             IntPtr proc = GetWindowLongPtr(hwnd, -4);
             Assert.Equal((IntPtr)4, CallWindowProc(proc, hwnd, 0x87, default, default));
+            hook.Dispose();
         }
         Assert.Equal((IntPtr)0x1234, GetWindowLongPtr(hwnd, -4));
     }
