@@ -28,7 +28,7 @@ namespace Diagrammer
                 // is then freed here and the exception propagates.
                 if (!constructed)
                 {
-                    Module1.delete((void*)pMemory);
+                    Module1.delete(pMemory);
                 }
             }
             this.m_pNativeDiagrammerHook = pNativeDiagrammerHook;
@@ -40,7 +40,7 @@ namespace Diagrammer
             if (pNativeDiagrammerHook != null)
             {
                 Module1.DestructDiagrammerHook(pNativeDiagrammerHook);
-                Module1.delete((void*)pNativeDiagrammerHook);
+                Module1.delete(pNativeDiagrammerHook);
             }
         }
 
@@ -53,7 +53,7 @@ namespace Diagrammer
                 if (pNativeDiagrammerHook != null)
                 {
                     Module1.DestructDiagrammerHook(pNativeDiagrammerHook);
-                    Module1.delete((void*)pNativeDiagrammerHook);
+                    Module1.delete(pNativeDiagrammerHook);
                     this.m_pNativeDiagrammerHook = null;
                 }
             }
