@@ -11,14 +11,14 @@ namespace Diagrammer
         {
             // Storage is allocated first so the native constructor runs in place. If allocation
             // yields null, the field stays null and Dispose does nothing.
-            CDiagrammerHook* pMemory = (CDiagrammerHook*)Module1.@new(1u);
+            CDiagrammerHook* pMemory = (CDiagrammerHook*)NativeHook.@new(1u);
             CDiagrammerHook* pNativeDiagrammerHook = null;
             bool constructed = false;
             try
             {
                 if (pMemory != null)
                 {
-                    pNativeDiagrammerHook = Module1.ConstructDiagrammerHook(pMemory, (HWND__*)hWndChild.ToPointer());
+                    pNativeDiagrammerHook = NativeHook.ConstructDiagrammerHook(pMemory, (HWND__*)hWndChild.ToPointer());
                 }
                 constructed = true;
             }
@@ -28,7 +28,7 @@ namespace Diagrammer
                 // is then freed here and the exception propagates.
                 if (!constructed)
                 {
-                    Module1.delete(pMemory);
+                    NativeHook.delete(pMemory);
                 }
             }
             this.m_pNativeDiagrammerHook = pNativeDiagrammerHook;
@@ -39,8 +39,8 @@ namespace Diagrammer
             CDiagrammerHook* pNativeDiagrammerHook = this.m_pNativeDiagrammerHook;
             if (pNativeDiagrammerHook != null)
             {
-                Module1.DestructDiagrammerHook(pNativeDiagrammerHook);
-                Module1.delete(pNativeDiagrammerHook);
+                NativeHook.DestructDiagrammerHook(pNativeDiagrammerHook);
+                NativeHook.delete(pNativeDiagrammerHook);
             }
         }
 
@@ -52,8 +52,8 @@ namespace Diagrammer
                 CDiagrammerHook* pNativeDiagrammerHook = this.m_pNativeDiagrammerHook;
                 if (pNativeDiagrammerHook != null)
                 {
-                    Module1.DestructDiagrammerHook(pNativeDiagrammerHook);
-                    Module1.delete(pNativeDiagrammerHook);
+                    NativeHook.DestructDiagrammerHook(pNativeDiagrammerHook);
+                    NativeHook.delete(pNativeDiagrammerHook);
                     this.m_pNativeDiagrammerHook = null;
                 }
             }

@@ -42,7 +42,7 @@ namespace Diagrammer
     {
     }
 
-    static unsafe class Module1
+    static unsafe class NativeHook
     {
         delegate IntPtr WndProc(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
 
